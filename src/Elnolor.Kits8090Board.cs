@@ -184,7 +184,7 @@ namespace Elnolor.Kits
 
     public void Reset()
     {
-      SendCommand(K8090Command.Reset);
+      SendCommand(K8090Command.ResetFactoryDefaults);
     }
   }
 }
