@@ -48,6 +48,7 @@ intptr_t OpenDevice(const char *szPort)
 {
 	char *end;
 	long port;
+
 	if (!szPort || strncmp(szPort, "COM", 3) || szPort[3] < '1' || szPort[3] > '9')
 		return -1;
 	port = strtol(szPort + 3, &end, 10);
