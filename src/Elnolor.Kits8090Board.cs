@@ -19,8 +19,13 @@ namespace Elnolor.Kits
     protected override void Dispose( bool disposing )
 	    {
 		    if( disposing )
+		    {
 		      if (components != null) 
 			      components.Dispose();
+		      // An open device is closed.
+		      if (_Handle != IntPtr.Zero && _Handle != K8090Native.INVALID_HANDLE_VALUE)
+			      Disconnect();
+		    }
         base.Dispose( disposing );
 	    }
 
@@ -107,6 +112,7 @@ namespace Elnolor.Kits
     public void Disconnect()
     {
       K8090Native.CloseDevice(_Handle);
+      _Handle = IntPtr.Zero;
     }
 
     /// <summary>
