@@ -13,16 +13,16 @@ namespace Elnolor.Kits
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.Event = (MessageReceivedEvent)Delegate.Combine(this.Event, value);
+                this._MessageReceived = (MessageReceivedEvent)Delegate.Combine(this._MessageReceived, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.Event = (MessageReceivedEvent)Delegate.Remove(this.Event, value);
+                this._MessageReceived = (MessageReceivedEvent)Delegate.Remove(this._MessageReceived, value);
             }
         }
 
-        private MessageReceivedEvent Event;
+        private MessageReceivedEvent _MessageReceived;
 
         public MessageWindow()
         {
@@ -48,9 +48,9 @@ namespace Elnolor.Kits
 
             // The driver posts status notifications as WM_USER+1 (0x0401); all other messages go
             // straight to the default handling.
-            if (msg == WM_USER+1 && Event != null)
+            if (msg == WM_USER+1 && _MessageReceived != null)
             {
-                Event(this, new MessageEventArgs(ref message));
+                _MessageReceived(this, new MessageEventArgs(ref message));
             }
 
             // Always forwards to the base procedure so ordinary window messages, including
