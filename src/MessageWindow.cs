@@ -44,11 +44,10 @@ namespace Elnolor.Kits
         protected override void WndProc(ref Message message)
         {
             const int WM_USER = 0x0400;
-            int msg = message.Msg;
 
             // The driver posts status notifications as WM_USER+1 (0x0401); all other messages go
             // straight to the default handling.
-            if (msg == WM_USER+1 && _MessageReceived != null)
+            if (message.Msg == WM_USER+1 && _MessageReceived != null)
             {
                 _MessageReceived(this, new MessageEventArgs(ref message));
             }
