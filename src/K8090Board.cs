@@ -81,7 +81,7 @@ namespace Elnolor.Kits
       if (CommandReceived != null)
         CommandReceived(this, new CommandEventArgs(
           _Handle,
-          (K8090Command)(byte)( (args.Message.LParam.ToInt32() >> 24) & 0xFF),  // command
+          (K8090Command)( (args.Message.LParam.ToInt32() >> 24) & 0xFF),  // command
           (byte)( (args.Message.LParam.ToInt32() >> 16) & 0xFF),          // mask
           (byte)( (args.Message.LParam.ToInt32() >> 8) & 0xFF),           // param 1
           (byte)( (args.Message.LParam.ToInt32() >> 0) & 0xFF)));         // param 2
